@@ -130,16 +130,16 @@ namespace DSP_StarGen
 						// Worked example: 3 bodies left and 5 orbits left give 0.6. Beyond orbit 3
 						// this becomes Lerp(0.6, 1, 0.45) + 0.01 = 0.79, so skipped orbits are
 						// rarer further out.
-						float chance = (float)remainingPlanets / (float)remainingOrbits;
+						float chance = (float)remainingPlanets / remainingOrbits;
 						if (orbitIndex > 3)
 						{
-							chance = Mathf.Lerp((float)chance, 1f, 0.45f) + 0.01f;
+							chance = Mathf.Lerp(chance, 1f, 0.45f) + 0.01f;
 						}
 						else
 						{
-							chance = Mathf.Lerp((float)chance, 1f, 0.15f) + 0.01f;
+							chance = Mathf.Lerp(chance, 1f, 0.15f) + 0.01f;
 						}
-						if (planetRandom.NextDouble() < (double)chance)
+						if (planetRandom.NextDouble() < chance)
 						{
 							break;
 						}
@@ -207,7 +207,7 @@ namespace DSP_StarGen
 				}
 				// The inner belt needs a free orbit just inside the first gas giant. Its chance
 				// grows with that orbit: 0.6 at orbit 2 and certain from orbit 4.
-				if (orbitFree && belt1Roll < 0.2 + (double)candidateOrbit * 0.2)
+				if (orbitFree && belt1Roll < 0.2 + candidateOrbit * 0.2)
 				{
 					belt1Index = candidateOrbit;
 				}
@@ -461,7 +461,7 @@ namespace DSP_StarGen
 						{
 							break;
 						}
-						EVeinType veinType = (EVeinType)((byte)typeNumber);
+						EVeinType veinType = (EVeinType)typeNumber;
 						int spotCount = veinSpots[typeNumber];
 						// Counts above 1 vary by -1 to +1, because the upper bound of Next is
 						// exclusive.
@@ -536,7 +536,7 @@ namespace DSP_StarGen
 						Vector3 forward = rotation * Vector3.forward;
 						__instance.tmp_vecs.Add(Vector2.zero);
 						// Worked example: a count of 0.7 with 20 to 24 gives 14 to 17 veins.
-						int veinTarget = Mathf.RoundToInt(veinCounts[typeIndex] * (float)veinRandom.Next(20, 25));
+						int veinTarget = Mathf.RoundToInt(veinCounts[typeIndex] * veinRandom.Next(20, 25));
 						if (groupType == EVeinType.Oil)
 						{
 							veinTarget = 1;
@@ -600,7 +600,7 @@ namespace DSP_StarGen
 						{
 							baseAmount = 20;
 						}
-						int spread = (baseAmount < 16000) ? Mathf.FloorToInt((float)baseAmount * 0.9375f) : 15000;
+						int spread = (baseAmount < 16000) ? Mathf.FloorToInt(baseAmount * 0.9375f) : 15000;
 						int minAmount = baseAmount - spread;
 						int maxAmount = baseAmount + spread + 1;
 						for (int vecIndex = 0; vecIndex < __instance.tmp_vecs.Count; vecIndex++)
@@ -610,10 +610,10 @@ namespace DSP_StarGen
 							// Group numbers start at 1.
 							vein.groupIndex = (short)(groupIndex + 1);
 							vein.modelIndex = (short)veinRandom.Next(veinModelIndexs[typeIndex], veinModelIndexs[typeIndex] + veinModelCounts[typeIndex]);
-							vein.amount = Mathf.RoundToInt((float)veinRandom.Next(minAmount, maxAmount) * amountScale);
+							vein.amount = Mathf.RoundToInt(veinRandom.Next(minAmount, maxAmount) * amountScale);
 							if (groupType != EVeinType.Oil)
 							{
-								vein.amount = Mathf.RoundToInt((float)vein.amount * DSPGame.GameDesc.resourceMultiplier);
+								vein.amount = Mathf.RoundToInt(vein.amount * DSPGame.GameDesc.resourceMultiplier);
 							}
 							
 							if (vein.amount < 1)
