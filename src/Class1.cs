@@ -312,7 +312,7 @@ namespace DSP_StarGen
 						// extra.
 						for (int j = 1; j < 12; j++)
 						{
-							if (seedRandom.NextDouble() >= 0.44999998807907104)
+							if (seedRandom.NextDouble() >= 0.45f)
 							{
 								break;
 							}
@@ -324,7 +324,7 @@ namespace DSP_StarGen
 						veinSpots[10]++;
 						for (int k = 1; k < 12; k++)
 						{
-							if (seedRandom.NextDouble() >= 0.44999998807907104)
+							if (seedRandom.NextDouble() >= 0.45f)
 							{
 								break;
 							}
@@ -350,7 +350,7 @@ namespace DSP_StarGen
 						veinSpots[14]++;
 						for (int m = 1; m < 12; m++)
 						{
-							if (seedRandom.NextDouble() >= 0.6499999761581421)
+							if (seedRandom.NextDouble() >= 0.65f)
 							{
 								break;
 							}
@@ -365,7 +365,7 @@ namespace DSP_StarGen
 						veinSpots[14]++;
 						for (int n = 1; n < 12; n++)
 						{
-							if (seedRandom.NextDouble() >= 0.6499999761581421)
+							if (seedRandom.NextDouble() >= 0.65f)
 							{
 								break;
 							}
@@ -562,7 +562,7 @@ namespace DSP_StarGen
 								}
 								if (__instance.tmp_vecs[index].sqrMagnitude <= 36f)
 								{
-									double angle = veinRandom.NextDouble() * 3.1415926535897931 * 2.0;
+									double angle = veinRandom.NextDouble() * Math.PI * 2.0;
 									Vector2 direction = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
 									direction += __instance.tmp_vecs[index] * 0.2f;
 									direction.Normalize();
