@@ -8,10 +8,10 @@ namespace BepInEx
 	[AttributeUsage(AttributeTargets.Class)]
 	public class BepInPlugin : Attribute
 	{
-		public BepInPlugin(string GUID, string Name, string Version)
+		public BepInPlugin(string guid, string name, string version)
 		{
-			this.Name = Name;
-			this.Version = Version;
+			Name = name;
+			Version = version;
 		}
 
 		public string Name { get; }

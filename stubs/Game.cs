@@ -188,7 +188,7 @@ public class PlanetRawData
 	public PlanetRawData(float radius, int seed)
 	{
 		this.radius = radius;
-		phase = (float)new DotNet35Random(seed).NextDouble() * 6.2831855f;
+		phase = (float)new DotNet35Random(seed).NextDouble() * MathF.Tau;
 	}
 
 	// Hills and hollows up to 1.5 over and under the radius.
