@@ -1,4 +1,4 @@
-// The start: does the loader's part (load the plugin and call Awake) and the game's part (generate a galaxy through
+// The example: does the loader's part (load the plugin and call Awake) and the game's part (generate a galaxy through
 // the patched methods), then prints what it generated. Usage: dotnet run --project example -- SEED
 using System;
 using System.Linq;
